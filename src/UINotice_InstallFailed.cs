@@ -17,8 +17,6 @@ namespace ResUpdate
             {
                 SetButton(GetButtonText());
                 btn_1.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(OnChoiceExit);
-                // The reinstall handler is empty, so the confirm button neither retries nor hides
-                // the dialog.
                 btn_2.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(OnChoiceInstall);
             }
         }
@@ -65,6 +63,8 @@ namespace ResUpdate
 
         void OnChoiceInstall()
         {
+            Global.Messenger.Broadcast(DgMsgID.DgMsg_PACKUPDATE_DOWNLOAD_START);
+            Hide();
         }
 
         void OnChoiceExit()

@@ -79,6 +79,7 @@ namespace ResUpdate
                 m_LogoCtrl = null;
             }
 
+            PlayLauncherVideo();
             StartResUpdate();
         }
         #endregion
@@ -105,6 +106,7 @@ namespace ResUpdate
                 player.playOnAwake = false;
                 player.aspectRatio = VideoAspectRatio.FitVertically;
                 player.prepareCompleted += OnVideoPreoared;
+                player.Prepare();
             }
             else
             {
@@ -135,7 +137,7 @@ namespace ResUpdate
                 m_resUpdateCtrl = new UGUI_ResUpdateCtrl();
                 m_resUpdateCtrl.Show(null);
                 // 等待第一帧网络状态后开始
-                if (GameUtils.curNetworkType != GameUtils.NetworkState.NONE)
+                if (GameUtils.curNetworkType != NetworkType.Unable)
                 {
                     m_mainState.Start();
                 }
@@ -143,7 +145,7 @@ namespace ResUpdate
                 {
                     Timer timer = null;
                     timer = new Timer(5, -1, (counter) => {
-                        if (GameUtils.curNetworkType != GameUtils.NetworkState.NONE)
+                        if (GameUtils.curNetworkType != NetworkType.Unable)
                         {
                             if (timer != null)
                             {

@@ -148,6 +148,7 @@ namespace ResUpdate
             else if (installingPackageFailed)
             {
                 installingPackageFailed = false;
+                Global.Messenger.Broadcast(DgMsgID.DgMsg_UPDATE_DOWNLOAD_ERROR, eDownLoadError.PackageFile);
             }
             else
             {

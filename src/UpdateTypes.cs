@@ -97,4 +97,14 @@ namespace ResUpdate
 		PACKAGE,//在线更新
 		RESOURCE,//资源更新
 	}
+
+	/// <summary>
+	/// 游戏国家
+	/// </summary>
+	public enum eNation
+	{
+		CN,
+		SEA,
+		IGS,
+	}
 }
