@@ -171,6 +171,27 @@ namespace ResUpdate.Tests
         }
 
         [Fact]
+        public void VersionHttpErrorEndsTheModuleWithoutUpdate()
+        {
+            using var run = new ModuleRun();
+            run.Start();
+            run.RunToEnd();
+            Assert.Equal(new[] { "version.xml" }, run.requests);
+            Assert.Null(Launcher.NewestNotice());
+        }
+
+        [Fact]
+        public void BasePackageEndsTheModuleWithoutARequest()
+        {
+            using var run = new ModuleRun();
+            GameConfig.bIsBasePackage = true;
+            run.ServeVersion("1.0.1.0(2)");
+            run.Start();
+            run.RunToEnd();
+            Assert.Empty(run.requests);
+        }
+
+        [Fact]
         public void ResourceListErrorShowsTheFailedNoticeAndRetryFetchesItAgain()
         {
             using var run = new ModuleRun();
@@ -335,6 +356,21 @@ namespace ResUpdate.Tests
             Bridger.Call("GetLanguageDownloadRemainder", "en");
             Assert.Equal(0, ResUpdateBridge.lLanguageDownloadRemainder);
             Assert.Equal("english", run.Local("lang/en.unity3d"));
+        }
+
+        [Fact]
+        public void LanguagePackFetchesTheResourceListWhenThisRunDidNot()
+        {
+            using var run = new ModuleRun();
+            run.ServeVersion("1.0.1.0(2)");
+            run.Serve("1.0.1.0(2)/ResourceListInfo.xml", "<app><batch id=\"0\"/>" + run.Language("english") + "</app>");
+            Directory.CreateDirectory(run.Persistent + "version");
+            File.WriteAllText(run.Persistent + "version/version.xml", $"<app version=\"1.0.1.0(2)\" url=\"{run.url}\"/>");
+            run.Start();
+            run.RunToEnd();
+            Bridger.Call("GetLanguageDownloadProgress", "en");
+            run.RunUntil(() => run.Local("lang/en.unity3d") != null);
+            Assert.Equal(new[] { "version.xml", "1.0.1.0(2)/ResourceListInfo.xml", "1.0.1.0(2)/lang/en.unity3d" }, run.requests);
         }
 
         [Fact]
