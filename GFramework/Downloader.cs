@@ -15,7 +15,6 @@ namespace GFramework
         private class DownloadItem
         {
             public string url;
-            public string localPath;
             public string cachePath;
             public string file;
             public int size;
@@ -48,7 +47,7 @@ namespace GFramework
 
         public void StartDownLoad(string url, string localPath, string cachePath, string file, int size)
         {
-            m_listItem.Add(new DownloadItem { url = url, localPath = localPath, cachePath = cachePath, file = file, size = size });
+            m_listItem.Add(new DownloadItem { url = url, cachePath = cachePath, file = file, size = size });
             m_lTotalSize += size;
         }
 

@@ -83,12 +83,10 @@ namespace GFramework
         public Action<string> OnHttpError;
         public Action<object> OnHttpTimeOut;
 
-        public string url;
         private Task<byte[]> m_task;
 
         public HttpObject(string strUrl, float fTimeOut)
         {
-            url = strUrl;
             m_task = Task.Run(() => HttpManager.GetBytes(strUrl, fTimeOut, null));
         }
 

@@ -13,12 +13,10 @@ namespace ResUpdate
         public GameObject btn_1 = null;
         public GameObject btn_2 = null;
 
-        protected Transform m_parent = null;
         private TextMeshProUGUI m_labContent = null;
 
         public UIBaseNotice(Transform parent)
         {
-            m_parent = parent;
         }
 
         // 提示框的预制体是引擎资源, 这里直接创建最简单的界面
