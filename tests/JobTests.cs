@@ -161,6 +161,7 @@ namespace ResUpdate.Tests
             using var run = new ModuleRun();
             run.ServeVersion("1.0.0.1(1)");
             run.Hang("version.xml", true);
+            HttpManager.Instance.fTimeOut = 2f;
             run.Start();
             run.RunUntil(() => ModuleRun.NoticeText() != null);
             Assert.Equal("Dear player, the update has failed. Please try again or log in again after checking the network.", ModuleRun.NoticeText());

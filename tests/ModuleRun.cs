@@ -53,7 +53,6 @@ namespace ResUpdate.Tests
             UpdateConfig.lstInstallLanguages.Clear();
             UpdateConfig.lstInstallAudios.Clear();
             UpdateConfig.downloadPackagePath = Persistent + "download";
-            HttpManager.Instance.fTimeOut = 1f;
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -75,9 +74,13 @@ namespace ResUpdate.Tests
                 requests.Enqueue(path);
                 lock (hang) if (hang.Contains(path)) continue;
                 string file = Path.Combine(dir, "server", path);
-                context.Response.StatusCode = File.Exists(file) ? 200 : 404;
-                if (File.Exists(file)) context.Response.OutputStream.Write(File.ReadAllBytes(file));
-                context.Response.Close();
+                try
+                {
+                    context.Response.StatusCode = File.Exists(file) ? 200 : 404;
+                    if (File.Exists(file)) context.Response.OutputStream.Write(File.ReadAllBytes(file));
+                    context.Response.Close();
+                }
+                catch (Exception) { }   // the client gave up or the run ended
             }
         }
 
