@@ -17,7 +17,6 @@ namespace GFramework
             public string url;
             public string cachePath;
             public string file;
-            public int size;
         }
 
         public Action<string> OnDownloadBegain;
@@ -47,7 +46,7 @@ namespace GFramework
 
         public void StartDownLoad(string url, string localPath, string cachePath, string file, int size)
         {
-            m_listItem.Add(new DownloadItem { url = url, cachePath = cachePath, file = file, size = size });
+            m_listItem.Add(new DownloadItem { url = url, cachePath = cachePath, file = file });
             m_lTotalSize += size;
         }
 
