@@ -176,7 +176,7 @@ namespace ResUpdate
             }
 
             Global.Messenger.RemoveListener(DgMsgID.DgMsg_PROCESS_END, OnProcessEnd);
-            UpdateUpdateVersion();
+            if (!m_bOffline) UpdateUpdateVersion();
 
             // 更新调用结束回调
             if (m_processFinishFunc != null)

@@ -22,6 +22,8 @@ namespace ResUpdate.Tests
             using var run = new ModuleRun();
             UpdateConfig.dictParams["Offline"] = "";
             run.ServeVersion("1.0.1.0(2)");
+            Directory.CreateDirectory(run.Persistent + "version");
+            File.Copy("Resources/version.xml", run.Persistent + "version/version.xml");
             run.Start();
             run.RunToEnd();
             Assert.Null(GameObject.Find("UILayer/Canvas/ugui_logo"));
