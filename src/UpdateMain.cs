@@ -332,6 +332,7 @@ namespace ResUpdate
             Global.Messenger.RemoveListener(DgMsgID.DgMsg_CLEAN_FIRST_CACHE, ClearFirstCache);
             Global.Messenger.RemoveListener(DgMsgID.DgMsg_CLEAN_SECOND_CACHE, CleanSecondCache);
             Global.Messenger.RemoveListener(DgMsgID.DgMsg_CLEAN_THIRD_CACHE, ClearThirdCache);
+            if (m_resUpdateCtrl != null) m_resUpdateCtrl.Destroy();
         }
 
         public void UpdateUpdateVersion()

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using Example;
 using GFramework;
@@ -333,6 +335,8 @@ namespace ResUpdate.Tests
             Directory.CreateDirectory(run.Persistent + "cache");
             Global.Messenger.Broadcast(DgMsgID.DgMsg_CLEAN_SECOND_CACHE);
             Assert.True(Directory.Exists(run.Persistent + "cache"));
+            IDictionary events = (IDictionary)typeof(Global.Messenger).GetField("s_dictEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(events.Values.Cast<Delegate>().SelectMany(d => d.GetInvocationList()), d => d.Target is UGUI_ResUpdateCtrl);
         }
 
         [Fact]
