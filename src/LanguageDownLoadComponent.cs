@@ -10,6 +10,18 @@ namespace ResUpdate
     internal class LanguageDownLoadComponent : MonoBehaviour
     {
         private Dictionary<string, LauguageDownloader> m_dictDownloader = new Dictionary<string, LauguageDownloader>();
+        private HttpObject m_requestResourceList = null;
+
+        void Awake()
+        {
+            if (!UpdateDataManager.Instance.serverVerList.isResourceListInit)
+            {
+                // 本次没有下载过服务器的资源列表
+                m_requestResourceList = HttpManager.Instance.CreateHttpRequest(LauguageDownloader.ResUrl + "ResourceListInfo.xml?p=" + GameUtils.ClientTimeStamp);
+                m_requestResourceList.OnHttpSucceed = (content) => { UpdateDataManager.Instance.serverVerList.InitResourceInfoListFile(content); };
+                m_requestResourceList.OnHttpError = (error) => { LSLog.Log(LSLogTag.Update, "[更新]语言包ResourceList下载失败:" + error); };
+            }
+        }
 
         // 第一次获取时开始下载该语言
         public LauguageDownloader GetDownloader(string lang)
@@ -43,7 +55,7 @@ namespace ResUpdate
     {
         private string m_strLang;
         private Downloader m_downLoader = new Downloader();
-        private HttpObject m_requestResourceList = null;
+        private bool m_bStarted = false;
 
         public long totalSize = 0;
 
@@ -57,9 +69,9 @@ namespace ResUpdate
             get { return totalSize - m_downLoader.downloadedBytes; }
         }
 
-        private UpdateDataManager dataMgr { get { return UpdateDataManager.Instance; } }
+        private static UpdateDataManager dataMgr { get { return UpdateDataManager.Instance; } }
 
-        private string ResUrl
+        public static string ResUrl
         {
             get { return dataMgr.serverVerList.m_strUrl + dataMgr.serverVerList.m_strAppVersion + "/"; }
         }
@@ -72,23 +84,11 @@ namespace ResUpdate
             {
                 StartDownLoad();
             }
-            else
-            {
-                // 本次没有下载过服务器的资源列表
-                m_requestResourceList = HttpManager.Instance.CreateHttpRequest(ResUrl + "ResourceListInfo.xml?p=" + GameUtils.ClientTimeStamp);
-                m_requestResourceList.OnHttpSucceed = OnResourseListHttpSucceed;
-                m_requestResourceList.OnHttpError = (error) => { LSLog.Log(LSLogTag.Update, "[更新]语言包ResourceList下载失败:" + error); };
-            }
-        }
-
-        private void OnResourseListHttpSucceed(string content)
-        {
-            dataMgr.serverVerList.InitResourceInfoListFile(content);
-            StartDownLoad();
         }
 
         private void StartDownLoad()
         {
+            m_bStarted = true;
             LSLog.Log(LSLogTag.Update, "[更新]开始下载语言包:" + m_strLang);
             foreach (VersionInfo vInfo in dataMgr.serverVerList.GetNationLangDict(m_strLang).Values)
             {
@@ -104,6 +104,11 @@ namespace ResUpdate
 
         public void Update()
         {
+            // 资源列表到了才开始下载
+            if (!m_bStarted && dataMgr.serverVerList.isResourceListInit)
+            {
+                StartDownLoad();
+            }
             m_downLoader.UpdateDownload();
         }
     }

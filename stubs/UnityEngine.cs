@@ -106,6 +106,8 @@ namespace UnityEngine
         {
             T component = (T)Activator.CreateInstance(typeof(T), true);
             Attach(component);
+            // Awake() runs at once, as the engine does for an added component.
+            typeof(T).GetMethod("Awake", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(component, null);
             return component;
         }
 

@@ -375,6 +375,12 @@ namespace ResUpdate.Tests
             File.WriteAllText(run.Persistent + "version/version.xml", $"<app version=\"1.0.1.0(2)\" url=\"{run.url}\"/>");
             run.Start();
             run.RunToEnd();
+            Bridger.Call("IsNationLangValid", "en");
+            Assert.False(ResUpdateBridge.bIsNationLangValid);
+            run.RunUntil(() => { Bridger.Call("IsNationLangValid", "en"); return ResUpdateBridge.bIsNationLangValid; });
+            Bridger.Call("IsNationLangValid", "kr");
+            Assert.False(ResUpdateBridge.bIsNationLangValid);
+            Assert.Equal(new[] { "version.xml", "1.0.1.0(2)/ResourceListInfo.xml" }, run.requests);
             Bridger.Call("GetLanguageDownloadProgress", "en");
             run.RunUntil(() => run.Local("lang/en.unity3d") != null);
             Assert.Equal(new[] { "version.xml", "1.0.1.0(2)/ResourceListInfo.xml", "1.0.1.0(2)/lang/en.unity3d" }, run.requests);
