@@ -36,6 +36,10 @@ namespace Example
             string network;
             UpdateConfig.dictParams.TryGetValue("Network", out network);
             SetNetwork(network ?? "wifi");
+            UpdateConfig.lstInstallLanguages.AddRange(UpdateConfig.dictParams.GetValueOrDefault("Languages", "").Split(',', StringSplitOptions.RemoveEmptyEntries));
+            UpdateConfig.lstInstallAudios.AddRange(UpdateConfig.dictParams.GetValueOrDefault("Audios", "").Split(',', StringSplitOptions.RemoveEmptyEntries));
+            SDKBridge.platform = UpdateConfig.dictParams.GetValueOrDefault("Platform");
+            GameConfig.bIsBasePackage = UpdateConfig.dictParams.GetValueOrDefault("BasePackage") == "1";
             UpdateConfig.CONFIG_TEST();
 
             BuildScene();
