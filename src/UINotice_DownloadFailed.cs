@@ -29,8 +29,6 @@ namespace ResUpdate
             string btnTxt1 = string.Empty;
             string btnTxt2 = string.Empty;
 
-            // A language outside these cases, "kr" included, leaves both button texts empty,
-            // although the message body has a Korean text.
             switch (UpdateConfig.GameLanguage)
             {
                 case "zh-Hant":
@@ -44,6 +42,10 @@ namespace ResUpdate
                 case "en":
                     btnTxt1 = "OK";
                     btnTxt2 = "Retry";
+                    break;
+                case "kr":
+                    btnTxt1 = "종료";
+                    btnTxt2 = "재시도";
                     break;
             }
 

@@ -54,7 +54,6 @@ namespace ResUpdate
         {
             string btnTxt1 = string.Empty;
 
-            // There is no "kr" case here, so Korean players get an empty button label.
             switch (UpdateConfig.GameLanguage)
             {
                 case "zh-Hant":
@@ -65,6 +64,9 @@ namespace ResUpdate
                     break;
                 case "en":
                     btnTxt1 = "OK";
+                    break;
+                case "kr":
+                    btnTxt1 = "확인";
                     break;
             };
 

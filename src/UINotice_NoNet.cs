@@ -43,7 +43,6 @@ namespace ResUpdate
         {
             string btnTxt1 = string.Empty;
 
-            // No "kr" case, so Korean players see an empty quit label.
             switch (UpdateConfig.GameLanguage)
             {
                 case "zh-Hant":
@@ -54,6 +53,9 @@ namespace ResUpdate
                     break;
                 case "en":
                     btnTxt1 = "Quit";
+                    break;
+                case "kr":
+                    btnTxt1 = "종료";
                     break;
             }
 

@@ -71,6 +71,10 @@ namespace ResUpdate
                     btnTxt1 = "Not now";
                     btnTxt2 = "Update";
                     break;
+                case "kr":
+                    btnTxt1 = "다음에";
+                    btnTxt2 = "업데이트";
+                    break;
             }
 
             return new string[] { btnTxt1, btnTxt2 };

@@ -34,6 +34,9 @@ namespace ResUpdate
                 case "en":
                     btnTxt1 = "OK";
                     break;
+                case "kr":
+                    btnTxt1 = "확인";
+                    break;
             }
 
             return new string[] { btnTxt1 };
