@@ -463,9 +463,8 @@ namespace ResUpdate
 					else
 					{
 						dict.Add(item.strFile, item);
-						// This uses the shared element map, so a file name also present in a batch
-						// makes Add throw.
-						m_dictXmlElementList.Add(item.strFile, element);
+						// The shared element map keeps the first element listed under a file name.
+						if (!m_dictXmlElementList.ContainsKey(item.strFile)) m_dictXmlElementList.Add(item.strFile, element);
 					}
 				}
 			}
@@ -598,8 +597,7 @@ namespace ResUpdate
 		/// <param name="size"></param>
 		public void UpdateFile(string strFile, string md5, string size)
         {
-            // A new file is added only to the XML, under the first batch. The dictionaries are not
-            // updated, so later lookups for it return null.
+            // A new file is added under the first batch.
             if (m_dictXmlElementList.ContainsKey(strFile))
             {
 				m_dictXmlElementList[strFile].SetAttribute("md5", md5);
@@ -621,6 +619,8 @@ namespace ResUpdate
                 element.SetAttribute("md5", md5);
 				element.SetAttribute("size", size);
                 batchElement.AppendChild(element);
+                m_dictVersionList[strFile] = item;
+                m_dictXmlElementList.Add(strFile, element);
             }
         }
 
