@@ -82,6 +82,7 @@ namespace ResUpdate
         private void OnPlatFormDownloadListHttpTimeOut(object obj)
         {
             LSLog.Log(LSLogTag.LAUNCHER, "[更新]PlatformDownloadList.xml下载超时");
+            Global.Messenger.Broadcast(DgMsgID.DgMsg_NOTICE_PACKAGEUPDATE);
         }
 
         // 初始化下载配置
