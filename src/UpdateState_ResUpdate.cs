@@ -166,8 +166,8 @@ namespace ResUpdate
         {
             if (!string.IsNullOrEmpty(dataMgr.serverVerList.strForceUpdateVisVersion))
             {
-                int localVerNum = ConvertVersionNum(dataMgr.localAppVerList.m_strAppVisVersion);
-                int serverVerNumFouce = ConvertVersionNum(dataMgr.serverVerList.strForceUpdateVisVersion);
+                long localVerNum = ConvertVersionNum(dataMgr.localAppVerList.m_strAppVisVersion);
+                long serverVerNumFouce = ConvertVersionNum(dataMgr.serverVerList.strForceUpdateVisVersion);
 
                 if (localVerNum == 0 || serverVerNumFouce == 0) return false;
 
@@ -235,11 +235,12 @@ namespace ResUpdate
             return false;
         }
 
-        private int ConvertVersionNum(string version)
+        private long ConvertVersionNum(string version)
         {
-            version = version.Replace(".", "");
-            int n;
-            if (int.TryParse(version, out n))
+            // 每段补足4位再拼接, 各段位数不同时也按段比较
+            version = string.Join("", System.Array.ConvertAll(version.Split('.'), part => part.PadLeft(4, '0')));
+            long n;
+            if (long.TryParse(version, out n))
             {
                 return n;
             }
