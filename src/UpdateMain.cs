@@ -251,7 +251,7 @@ namespace ResUpdate
                     }
 
                     // 清理非版本文件
-                    path += "catchfile/";
+                    path = GameUtils.strPersistentDir + "catchfile/";
                     if (Directory.Exists(path))
                     {
                         string[] dirnovfiles = Directory.GetFiles(path, "*.*");
