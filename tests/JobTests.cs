@@ -254,6 +254,13 @@ namespace ResUpdate.Tests
         [Fact]
         public void PackageUpdateShowsTheStoreNoticeAndOkOpensThePlatformUrl()
         {
+            using (var slow = new ModuleRun())
+            {
+                slow.Hang("PlatformDownloadList.xml", true);
+                HttpManager.Instance.fTimeOut = 2f;
+                ReachPackageUpdate(slow, "game.apk");
+                Assert.StartsWith("Dear player, new version of", ModuleRun.NoticeText());
+            }
             using var run = new ModuleRun();
             ReachPackageUpdate(run, "game.apk");
             Assert.StartsWith("Dear player, new version of", ModuleRun.NoticeText());
@@ -416,6 +423,17 @@ namespace ResUpdate.Tests
             UpdateConfig.GameLanguage = "kr";
             Global.Messenger.Broadcast(DgMsgID.DgMsg_SET_UI_VERNUM, "1.0.0.1");
             Assert.Equal("현재버전:1.0.0.1", ModuleRun.Label("topleft/lbl_version"));
+            new UGUI_ResUpdatePanel().Show();
+            Assert.Equal("종료", ModuleRun.ButtonText("btn_1"));
+            Global.Messenger.Broadcast(DgMsgID.DgMsg_UPDATE_DOWNLOAD_ERROR, eDownLoadError.ResFile);
+            Assert.Equal("재시도", ModuleRun.ButtonText("btn_2"));
+            foreach (DgMsgID msg in new[] { DgMsgID.DgMsg_HOTUPDATE_RELOAD, DgMsgID.DgMsg_NOTICE_NOWIFI, DgMsgID.DgMsg_NOTICE_PACKAGEUPDATE })
+            {
+                Global.Messenger.Broadcast(msg);
+                Assert.Equal("확인", ModuleRun.ButtonText("btn_1"));
+            }
+            new UGUI_ResUpdatePanel().ShowPackageUpdateNotice();
+            Assert.Equal("업데이트", ModuleRun.ButtonText("btn_2"));
         }
     }
 }

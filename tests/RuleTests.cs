@@ -59,7 +59,7 @@ namespace ResUpdate.Tests
             VersionlistData data = List("<app><config><Bundle file=\"cfg\" md5=\"c\" size=\"1\"/></config>" +
                 "<batch id=\"0\"><Bundle file=\"a\" md5=\"a0\" size=\"1\"/></batch>" +
                 "<batch id=\"1\"><Bundle file=\"a\" md5=\"a1\" size=\"1\"/><Bundle file=\"b\" md5=\"b1\" size=\"2\"/></batch>" +
-                "<language><en><Bundle file=\"l\" md5=\"l\" size=\"3\"/></en><fr/></language>" +
+                "<language><en><Bundle file=\"l\" md5=\"l\" size=\"3\"/><Bundle file=\"a\" md5=\"la\" size=\"3\"/></en><fr/></language>" +
                 "<audio><kr><Bundle file=\"v\" md5=\"v\" size=\"4\"/></kr></audio>" +
                 "<catchlist><Bundle file=\"k\" md5=\"k1\"/><Bundle file=\"k\" md5=\"k2\"/></catchlist></app>");
             Assert.Equal(new[] { "a", "cfg", "b" }, data.GetResourceList().Keys);
@@ -86,7 +86,10 @@ namespace ResUpdate.Tests
             VersionlistData local = List("<app><batch id=\"0\"><Bundle file=\"a\" md5=\"a0\" size=\"1\"/><Bundle file=\"b\" md5=\"b0\" size=\"1\"/></batch><catchlist><Bundle file=\"k\" md5=\"k0\"/></catchlist></app>");
             VersionlistData server = List("<app><batch id=\"0\"/><catchlist><Bundle file=\"k\" md5=\"k1\"/><Bundle file=\"n\" md5=\"n1\"/></catchlist></app>");
             local.UpdateFile("a", "a1", "5");
+            local.UpdateFile("c", "c0", "6");
             local.UpdateFile("c", "c1", "6");
+            Assert.Equal("c1", local.GetFileMd5("c"));
+            Assert.Contains("c", local.GetResourceList().Keys);
             local.DeleteFile("b");
             local.UpdateCatchElement(server.GetCatchListDict());
             Assert.Equal("<app><batch id=\"0\"><Bundle file=\"a\" md5=\"a1\" size=\"5\" /><Bundle file=\"c\" md5=\"c1\" size=\"6\" /></batch>" +
@@ -106,6 +109,7 @@ namespace ResUpdate.Tests
         [InlineData("1.0.1.0(2)", 0, "", "", "enjoymi", "none")]
         [InlineData("1.0.0.1(1)", 1, "1.0.0.1", "", "enjoymi", "package")]
         [InlineData("1.0.0.2(2)", 1, "1.0.0.0", "", "enjoymi", "resource")]
+        [InlineData("1.0.0.2(2)", 1, "0.99.0.0", "", "enjoymi", "resource")]
         [InlineData("1.0.0.1(1)", 1, "", "1.0.0.2", "enjoymi", "package")]
         [InlineData("1.0.0.1(1)", 1, "", "1.0.0.2", "other", "none")]
         [InlineData("1.0.0.2(2)", 1, "", "1.0.0.0", "enjoymi", "resource")]
