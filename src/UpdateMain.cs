@@ -27,7 +27,7 @@ namespace ResUpdate
             CheckOffline();
 
             LSLog.Log(LSLogTag.LAUNCHER, "Load_UpdateMainState");
-            m_mainState = new UpdateMainState(0, null);
+            m_mainState = new UpdateMainState((int)UpdateStateType.UST_MAIN, null);
             m_mainState.Init();
             PlugInMsgPipe(m_mainState);
 

@@ -7,7 +7,7 @@ namespace ResUpdate
 {
     class UpdateState : State
     {
-        public UpdateState(int stateid = -1, State parent = null) : base(stateid, parent) { }
+        public UpdateState(int stateid = (int)UpdateStateType.UST_INVALID, State parent = null) : base(stateid, parent) { }
         public UpdateDataManager dataMgr { get { return UpdateDataManager.Instance; } }
     }
 

@@ -120,7 +120,7 @@ namespace ResUpdate
 
         private void DownLoadPackageFinish(int result)
         {
-            if (result == 1)
+            if (result == (int)HttpDownloadResult.OK)
             {
                 LSLog.Log(LSLogTag.LAUNCHER, "[更新]整包下载完成");
                 LSLog.Log(LSLogTag.LAUNCHER, "DownLoadPackageFinishPath: " + UpdateConfig.downloadPackagePath);
