@@ -79,9 +79,8 @@ namespace ResUpdate
                 var gaofentus = gaofentu.GetComponent<UISprite>();
                 if (gaofentus != null)
                 {
-                    Vector3 uiScale = forUnityScale;
-                    gaofentus.width = (int)uiScale.x;
-                    gaofentus.height = (int)uiScale.y;
+                    gaofentus.width = (int)forUnityScale.x;
+                    gaofentus.height = (int)forUnityScale.y;
                 }
             }
             var bgSpr = m_uiTrans.Find("bgSpr");
@@ -97,11 +96,11 @@ namespace ResUpdate
                 float resolutionR = 1920f;
                 float resolutionH = 1080f;
                 float resoluraio = resolutionR / resolutionH;
-                float realraio = (float)realWidthInPX / (float)realHeightInPX;
+                float realraio = (float)realWidthInPX / realHeightInPX;
                 // Without full-screen adaption the background never gets wider than 16:9, e.g. a
                 // 2400x1080 display (2.22) is clamped to 1.78, giving width ceil(1.78*1080)=1920.
                 if (UpdateConfig.bIsFullScreenAdapt == false)
-                    realraio = realraio <= resoluraio ? (float)realraio : resoluraio;
+                    realraio = realraio <= resoluraio ? realraio : resoluraio;
                 int uiWforBg = Mathf.CeilToInt(realraio * firstRatio);
 
                 var bgSprBg = bgSpr.GetComponent<UISprite>();

@@ -246,7 +246,7 @@ namespace ResUpdate
         // 获取全屏的宽度
         public int GetFullWidth()
         {
-            float factor = (float)m_root.activeHeight / (float)Screen.height;
+            float factor = (float)m_root.activeHeight / Screen.height;
             int width = Mathf.CeilToInt(Screen.width * factor);
             return width;
         }
@@ -254,7 +254,7 @@ namespace ResUpdate
         // 获取全屏的高度
         public int GetFullHeigh()
         {
-            float factor = (float)m_root.activeHeight / (float)Screen.height;
+            float factor = (float)m_root.activeHeight / Screen.height;
             int height = Mathf.CeilToInt(Screen.height * factor);
             return height;
         }

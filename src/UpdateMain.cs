@@ -358,7 +358,7 @@ namespace ResUpdate
                 go = new GameObject(type.Name);
             }
             T com = go.GetComponent<T>();
-            if (com == null as Component)
+            if (com == null)
             {
                 com = go.AddComponent<T>();
             }

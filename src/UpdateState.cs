@@ -145,7 +145,6 @@ namespace ResUpdate
             }
 
             bool bDownload = false;
-            int count = 0;
             string ResUrl = dataMgr.serverVerList.m_strUrl +
                             dataMgr.serverVerList.m_strAppVersion + "/";
             foreach (KeyValuePair<string, VersionInfo> itr2 in serverList)
@@ -169,7 +168,6 @@ namespace ResUpdate
 
                 if (bCopy)
                 {
-                    count++;
                     downLoader.StartDownLoad(ResUrl + vInfo.strFile,
                                              GameUtils.strPersistentDir + vInfo.strFile,
                                              GameUtils.strPersistentDir + "cache/" + vInfo.strFile,
@@ -229,7 +227,7 @@ namespace ResUpdate
 
         private void OnDownloadEnd(string strFile)
         {
-            float percent = (float)downLoader.downloadedBytes / 1024.0f / (float)downLoader.GetTotalKB();
+            float percent = downLoader.downloadedBytes / 1024.0f / downLoader.GetTotalKB();
             Global.Messenger.Broadcast(DgMsgID.DgMsg_HOTUPDATE_FILE_END, strFile, percent);
 
             string vmd5 = dataMgr.serverVerList.GetFileMd5(strFile);

@@ -89,12 +89,11 @@ namespace ResUpdate
         public bool InitVersionFile(string strXmlData)
         {
             if (string.IsNullOrEmpty(strXmlData)) return false;
-            string strVersion = strXmlData;
    
             m_xmlVersionDoc = new XmlDocument();
             m_xmlVersionDoc.XmlResolver = null;
             // LoadXml throws on malformed text, and the exception reaches the caller.
-            m_xmlVersionDoc.LoadXml(strVersion);
+            m_xmlVersionDoc.LoadXml(strXmlData);
 
             XmlNode App = m_xmlVersionDoc.SelectSingleNode("app");
 			if (App != null)
@@ -170,11 +169,10 @@ namespace ResUpdate
 		public bool InitResourceInfoListFile(string strXmlData)
 		{
 			if (string.IsNullOrEmpty(strXmlData)) return false;
-			string strVersion = strXmlData;
 
 			m_xmlResourceListDoc = new XmlDocument();
 			m_xmlResourceListDoc.XmlResolver = null;
-			m_xmlResourceListDoc.LoadXml(strVersion);
+			m_xmlResourceListDoc.LoadXml(strXmlData);
 
 			XmlNode App = m_xmlResourceListDoc.SelectSingleNode("app");
 			// This must run before the children are walked, so that config items moved into the
@@ -518,7 +516,7 @@ namespace ResUpdate
 				{
 					foreach (XmlNode _node in erroList)
 					{
-						tmpList.Add(_node);;
+						tmpList.Add(_node);
 					}
 
 					foreach (XmlNode _node in tmpList)
