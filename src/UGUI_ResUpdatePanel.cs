@@ -336,15 +336,15 @@ namespace ResUpdate
                 m_objUI.SetActive(true);
             // Notices here are parented to the panel's parent canvas, not to the panel itself, and
             // the panel is reactivated first so the reload notice has a visible host.
-            UINotice_ReLoad noReload = new UINotice_ReLoad(m_uiTrans.parent);
-            noReload.Show(null);
+            UINotice_ReLoad reloadNotice = new UINotice_ReLoad(m_uiTrans.parent);
+            reloadNotice.Show(null);
         }
         
         // 没有WIFI的提示
         public void ShowNoWifiNotice()
         {
-            UINotice_HotUpdate noNoticeHotUpdate = new UINotice_HotUpdate(m_uiTrans.parent);
-            noNoticeHotUpdate.Show(null);
+            UINotice_HotUpdate hotUpdateNotice = new UINotice_HotUpdate(m_uiTrans.parent);
+            hotUpdateNotice.Show(null);
         }
 
         // 显示热更新下载错误
@@ -361,22 +361,22 @@ namespace ResUpdate
             // Records a tracking step before the package-update dialog opens; the dialog receives
             // the remote version and package size, in that order.
             BuryPointManager.Instance().Step("Update_PackageUptUI",null);
-            UINotice_PackUpdate noPackUptdNotice = new UINotice_PackUpdate(m_uiTrans.parent);
-            noPackUptdNotice.Show(new object[] { dataMgr.remoteVisVersion,dataMgr.nPackageSize });
+            UINotice_PackUpdate packUpdateNotice = new UINotice_PackUpdate(m_uiTrans.parent);
+            packUpdateNotice.Show(new object[] { dataMgr.remoteVisVersion,dataMgr.nPackageSize });
         }
 
         // 跳转更新安装包的提示
         public void ShowPackageUpdateJumpNotice()
         {
-            UINotice_PackUpdateJump noNoticePackUptd = new UINotice_PackUpdateJump(m_uiTrans.parent);
-            noNoticePackUptd.Show(null);
+            UINotice_PackUpdateJump packUpdateJumpNotice = new UINotice_PackUpdateJump(m_uiTrans.parent);
+            packUpdateJumpNotice.Show(null);
         }
 
         //下载安装包失败提示。
         public void ShowInstallPackageTips()
         {
-            UINotice_InstallFailed noDownPackTips = new UINotice_InstallFailed(m_uiTrans.parent);
-            noDownPackTips.Show(null);
+            UINotice_InstallFailed installFailedNotice = new UINotice_InstallFailed(m_uiTrans.parent);
+            installFailedNotice.Show(null);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace ResUpdate
     public class UGUI_RootLogo
     {
         // 总的logo 用于没有logo时自动销毁
-        private GameObject m_transLogo = null;
+        private GameObject m_objLogo = null;
         // cctv
         private Transform m_Logo1 = null;
         // 研发logo
@@ -44,18 +44,18 @@ namespace ResUpdate
         public void InitUI()
         {
             // 找到LOGO
-            m_transLogo = GameObject.Find("UILayer/Canvas/ugui_logo");
-            if (m_transLogo == null)
+            m_objLogo = GameObject.Find("UILayer/Canvas/ugui_logo");
+            if (m_objLogo == null)
             {
                 Global.Messenger.Broadcast(DgMsgID.DgMsg_LOGO_FINISH);
                 return;
             }
 
-            m_Logo1 = m_transLogo.transform.Find("safetyarea/center/logo1");
-            m_Logo2 = m_transLogo.transform.Find("safetyarea/center/logo2");
-            m_Logo2_1 = m_transLogo.transform.Find("safetyarea/center/logo2/logo2_1");
-            m_Logo2_2 = m_transLogo.transform.Find("safetyarea/center/logo2/logo2_2");
-            m_Logo3 = m_transLogo.transform.Find("safetyarea/center/logo3");
+            m_Logo1 = m_objLogo.transform.Find("safetyarea/center/logo1");
+            m_Logo2 = m_objLogo.transform.Find("safetyarea/center/logo2");
+            m_Logo2_1 = m_objLogo.transform.Find("safetyarea/center/logo2/logo2_1");
+            m_Logo2_2 = m_objLogo.transform.Find("safetyarea/center/logo2/logo2_2");
+            m_Logo3 = m_objLogo.transform.Find("safetyarea/center/logo3");
 
             // 开始
             StartLogo();
@@ -114,10 +114,10 @@ namespace ResUpdate
         // 销毁Logo
         public void OnDestroy()
         {
-            if (m_transLogo != null)
+            if (m_objLogo != null)
             {
-                UnityEngine.Object.DestroyImmediate(m_transLogo.gameObject);
-                m_transLogo = null;
+                UnityEngine.Object.DestroyImmediate(m_objLogo.gameObject);
+                m_objLogo = null;
             }
         }
     }

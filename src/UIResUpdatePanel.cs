@@ -86,8 +86,8 @@ namespace ResUpdate
             var bgSpr = m_uiTrans.Find("bgSpr");
             if (bgSpr != null)
             {
-                var firstRatio = uiRoot.activeHeight;
-                int firstWidth = Mathf.CeilToInt(firstRatio);
+                var activeHeight = uiRoot.activeHeight;
+                int bgHeight = Mathf.CeilToInt(activeHeight);
 
                 // Uses the monitor's current resolution rather than the window size, unlike the
                 // calculation above.
@@ -101,14 +101,14 @@ namespace ResUpdate
                 // 2400x1080 display (2.22) is clamped to 1.78, giving width ceil(1.78*1080)=1920.
                 if (UpdateConfig.bIsFullScreenAdapt == false)
                     realraio = realraio <= resoluraio ? realraio : resoluraio;
-                int uiWforBg = Mathf.CeilToInt(realraio * firstRatio);
+                int uiWforBg = Mathf.CeilToInt(realraio * activeHeight);
 
                 var bgSprBg = bgSpr.GetComponent<UISprite>();
                 if (bgSprBg != null)
                 {
                     bgSprBg.width = uiWforBg;
-                    // Height is the UIRoot active height; the name firstWidth holds that height.
-                    bgSprBg.height = firstWidth;
+                    // Height is the UIRoot active height.
+                    bgSprBg.height = bgHeight;
                 }              
             }
 
@@ -390,15 +390,15 @@ namespace ResUpdate
             if (m_objUI != null)
                 m_objUI.SetActive(true);
             // Notices in this panel are parented to the panel itself, not its parent.
-            UINotice_ReLoad noReload = new UINotice_ReLoad(m_uiTrans);
-            noReload.Show(null);
+            UINotice_ReLoad reloadNotice = new UINotice_ReLoad(m_uiTrans);
+            reloadNotice.Show(null);
         }
         
         // 没有WIFI的提示
         public void ShowNoWifiNotice()
         {
-            UINotice_HotUpdate noNoticeHotUpdate = new UINotice_HotUpdate(m_uiTrans);
-            noNoticeHotUpdate.Show(null);
+            UINotice_HotUpdate hotUpdateNotice = new UINotice_HotUpdate(m_uiTrans);
+            hotUpdateNotice.Show(null);
         }
 
         // 显示热更新下载错误
@@ -413,22 +413,22 @@ namespace ResUpdate
         public void ShowPackageUpdateNotice()
         {
             BuryPointManager.Instance().Step("Update_PackageUptUI",null);
-            UINotice_PackUpdate noPackUptdNotice = new UINotice_PackUpdate(m_uiTrans);
-            noPackUptdNotice.Show(new object[] { dataMgr.remoteVisVersion,dataMgr.nPackageSize });
+            UINotice_PackUpdate packUpdateNotice = new UINotice_PackUpdate(m_uiTrans);
+            packUpdateNotice.Show(new object[] { dataMgr.remoteVisVersion,dataMgr.nPackageSize });
         }
 
         // 跳转更新安装包的提示
         public void ShowPackageUpdateJumpNotice()
         {
-            UINotice_PackUpdateJump noNoticePackUptd = new UINotice_PackUpdateJump(m_uiTrans);
-            noNoticePackUptd.Show(null);
+            UINotice_PackUpdateJump packUpdateJumpNotice = new UINotice_PackUpdateJump(m_uiTrans);
+            packUpdateJumpNotice.Show(null);
         }
 
         //下载安装包失败提示。
         public void ShowInstallPackageTips()
         {
-            UINotice_InstallFailed noDownPackTips = new UINotice_InstallFailed(m_uiTrans);
-            noDownPackTips.Show(null);
+            UINotice_InstallFailed installFailedNotice = new UINotice_InstallFailed(m_uiTrans);
+            installFailedNotice.Show(null);
         }
         #endregion
     }

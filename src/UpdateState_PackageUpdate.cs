@@ -91,11 +91,11 @@ namespace ResUpdate
             string platform = SDKBridge.GetGameSDKConfigPlatForm("enjoymi");
             if (!string.IsNullOrEmpty(platform))
             {
-                PlatformConfigData t = GetPlatformDownloadUrl(platform);
-                if (t != null)
+                PlatformConfigData config = GetPlatformDownloadUrl(platform);
+                if (config != null)
                 {
-                    dataMgr.strPlatformDownloadUrl = t.url;
-                    dataMgr.nPackageSize = t.size / 1048576;
+                    dataMgr.strPlatformDownloadUrl = config.url;
+                    dataMgr.nPackageSize = config.size / 1048576;
                 }
             }
         }

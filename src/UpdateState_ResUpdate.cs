@@ -102,7 +102,7 @@ namespace ResUpdate
                 int platformFirstVersion = int.Parse(platformVersionArray[0]);
                 int platformSecondVersion = int.Parse(platformVersionArray[1]);
                 int platformThridVersion = int.Parse(platformVersionArray[2]);
-                int platformForceVersion = int.Parse(platformVersionArray[3]);
+                int platformFourthVersion = int.Parse(platformVersionArray[3]);
                 Debug.LogFormat("[CheckPlatformPackUpdate] strVersion: {0}", platformVersion);
                 Debug.LogFormat("[CheckPlatformPackUpdate] localUpdatedVerList: {0}.{1}.{2}.{3}", dataMgr.localUpdatedVerList.nFirstVersionNum, dataMgr.localUpdatedVerList.nSecondVersionNum, dataMgr.localUpdatedVerList.nThridVersionNum, dataMgr.localUpdatedVerList.nFourthVersionNum);
 
@@ -141,11 +141,11 @@ namespace ResUpdate
                         }
                         else
                         {
-                            if (platformForceVersion < dataMgr.localUpdatedVerList.nFourthVersionNum)
+                            if (platformFourthVersion < dataMgr.localUpdatedVerList.nFourthVersionNum)
                             {
                                 return false;
                             }
-                            else if (platformForceVersion > dataMgr.localUpdatedVerList.nFourthVersionNum)
+                            else if (platformFourthVersion > dataMgr.localUpdatedVerList.nFourthVersionNum)
                             {
                                 m_eUpdateType = UpdateType.PACKAGE;
                                 return true;
