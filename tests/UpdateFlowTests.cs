@@ -13,8 +13,8 @@ using Xunit;
 
 namespace ResUpdate.Tests
 {
-    /// <summary>One test for each job of the module, run as the launcher runs it.</summary>
-    public class JobTests
+    /// <summary>The module's flows, each run as the launcher runs it.</summary>
+    public class UpdateFlowTests
     {
         const string LocalLabel = "Current version：1.0.0.1";
 
