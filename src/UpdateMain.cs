@@ -297,10 +297,10 @@ namespace ResUpdate
                 string temppath = GameUtils.strPersistentDir;
                 if (Directory.Exists(temppath))
                 {
-                    string[] dirversionfiles = Directory.GetFiles(temppath);
-                    if (dirversionfiles != null)
+                    string[] dirfiles = Directory.GetFiles(temppath);
+                    if (dirfiles != null)
                     {
-                        foreach (string file in dirversionfiles)
+                        foreach (string file in dirfiles)
                         {
                             if (file == null) continue;
                             FileUtils.DeleteFile(file);
