@@ -68,7 +68,7 @@ namespace ResUpdate
                 case "kr":
                     btnTxt1 = "확인";
                     break;
-            };
+            }
 
             return new string[] { btnTxt1 };
         }
